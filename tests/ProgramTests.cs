@@ -11,7 +11,7 @@ namespace SCILauncher
     {
         static readonly string Stubs = AppDomain.CurrentDomain.BaseDirectory + "/../../../../stubs/";
 
-        // Makes a game folder holding every file checked but the missing one the working folder.
+        // Moves into a new game folder holding every file checked but the missing one.
         static string[] NewFolder(string missing)
         {
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.GetTempPath() + Path.GetRandomFileName()).FullName;
